@@ -93,6 +93,10 @@ namespace EzCrosshair
             glass.enabled = c != null;
             if (c != null)
             {
+                // The menu camera draws the canvas, so the screen copy is taken without the menu.
+                c.renderMode = RenderMode.ScreenSpaceCamera;
+                c.worldCamera = glass.Cam;
+                c.planeDistance = 10f; // inside the camera's far plane
                 glass.Run();       // start the work now, not next frame
             }
         }
@@ -433,6 +437,12 @@ namespace EzCrosshair
                         if (Cam.targetTexture != menu)
                         {
                             Cam.targetTexture = menu;
+                        }
+                        // Everything built into the menu since the last frame joins the
+                        // camera's layer.
+                        foreach (var t in Menu.GetComponentsInChildren<Transform>(true))
+                        {
+                            t.gameObject.layer = MenuLayer;
                         }
                         // Rendered after Process, so the backdrops inside the menu show this
                         // frame's Result.

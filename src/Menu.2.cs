@@ -615,55 +615,6 @@ namespace EzCrosshair
         public override int renderOrderPriority => int.MaxValue;
     }
 
-    // The title drags the window. Only a drag moves it; a double click
-    // puts the window back in the middle.
-    internal sealed class WindowDrag : MonoBehaviour, IPointerDownHandler,
-        IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerClickHandler
-    {
-        public RectTransform Window;
-        public Func<Vector2, Vector2> Clamp;
-        public Action<Vector2> Moving;
-        public Action<Vector2> Moved;
-        static bool dragged;
-        /// <summary>
-        /// Starting at -10 makes the first double click pass the half-second test.
-        /// </summary>
-        static float lastDrag = -10f;
-
-        public void OnPointerDown(PointerEventData e) => dragged = false;
-
-        public void OnBeginDrag(PointerEventData e) => dragged = true;
-
-        public void OnDrag(PointerEventData e)
-        {
-            Canvas canvas = Window.GetComponentInParent<Canvas>();
-            // e.delta is in screen pixels. Dividing by the scale factor turns it into canvas
-            // units: at factor 1.333, a 40-pixel move is 30 units. Without a canvas or with a zero
-            // factor, 1 is used.
-            float f = canvas != null && canvas.rootCanvas.scaleFactor > 0f
-                ? canvas.rootCanvas.scaleFactor : 1f;
-            Window.anchoredPosition = Clamp(Window.anchoredPosition + e.delta / f);
-            Moving(Window.anchoredPosition);
-        }
-
-        // A drag also ends with a click; that one must not reset the window.
-        public void OnEndDrag(PointerEventData e)
-        {
-            lastDrag = Time.unscaledTime;
-            Moved(Window.anchoredPosition);
-        }
-
-        public void OnPointerClick(PointerEventData e)
-        {
-            // Only a double click resets the window. A click that ends a drag, or comes within
-            // half a second after one, is ignored. Unscaled time keeps the count running even
-            // while the time scale is stopped.
-            if (e.clickCount < 2 || dragged || Time.unscaledTime - lastDrag < 0.5f) return;
-            Window.anchoredPosition = Vector2.zero;
-            Moved(Vector2.zero);
-        }
-    }
-
     // Shows its text in the menu's pop-up while the pointer is over it.
     internal sealed class Hover : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerMoveHandler
     {

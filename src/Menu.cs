@@ -243,7 +243,7 @@ namespace EzCrosshair
 			handle.raycastTarget = true;
 			// the band is 72 tall and covers the title row; the close button is added later, so it
 			// sits above the band and still takes its own clicks.
-			Ui.At(handle.rectTransform, 0f, 0f, W, 72f);
+			Ui.PositionAt(handle.rectTransform, 0f, 0f, W, 72f);
 			var drag = handle.gameObject.AddComponent<WindowDrag>();
 			drag.Window = rt;
 			drag.Clamp = ClampSpot;
@@ -253,11 +253,11 @@ namespace EzCrosshair
 			// only write the setting once a grab lets go, not on every frame of one
 			drag.Moved = SaveSpot;
 
-			Ui.At(Ui.Label(rt, "ezCrosshair", 26f, Ui.Txt, TextAlignmentOptions.MidlineLeft).rectTransform,
+			Ui.PositionAt(Ui.Label(rt, "ezCrosshair", 26f, Ui.Txt, TextAlignmentOptions.MidlineLeft).rectTransform,
 				Pad, 16f, 400f, 40f);
 			var close = Ui.Btn(rt, "x", 20f, Close, false);
 			// 684 + 40 puts the button's right edge 24 in from the window edge.
-			Ui.At(close.transform as RectTransform, W - 64f, 16f, 40f, 40f); Ui.Center(close);
+			Ui.PositionAt(close.transform as RectTransform, W - 64f, 16f, 40f, 40f); Ui.Center(close);
 
 			Preview(rt);
 			Pictures(rt);
@@ -280,7 +280,7 @@ namespace EzCrosshair
 				var key = Ui.Btn(r, _rebinding ? "press a key" : KeyLabel(EzCrosshairPlugin.MenuKey.Value),
 					20f, delegate { _rebinding = true; Rebuild(); }, _rebinding);
 				// 692 - 220 lines the button's right edge up with the card's right edge.
-				Ui.At(key.transform as RectTransform, 692f - 220f, 4f, 220f, 40f); Ui.Center(key);
+				Ui.PositionAt(key.transform as RectTransform, 692f - 220f, 4f, 220f, 40f); Ui.Center(key);
 			});
 
 			var round = Ui.Panel(rt, Color.white, Ui.Round);
@@ -289,7 +289,7 @@ namespace EzCrosshair
 
 			// hung on the canvas root and not on the window, so the tip can reach past the
 			// window's edges.
-			var box = Ui.Panel(root, Ui.A(Ui.Mix(0.16f), 0.95f), Ui.RoundSmall);
+			var box = Ui.Panel(root, Ui.WithAlpha(Ui.Mix(0.16f), 0.95f), Ui.RoundSmall);
 			Ui.Edge(box, Ui.Tint(0.3f), true); _tip = box.rectTransform;
 			_tip.anchorMax = _tip.anchorMin = Vector2.zero;   // bottom left, so it follows screen pixels
 			// top-left pivot, so the point given to MoveTip is the tip's top-left corner.
@@ -305,9 +305,9 @@ namespace EzCrosshair
 
 		void Preview(RectTransform w)
 		{
-			Ui.At(Ui.Label(w, "preview", 14f, Ui.Dim, TextAlignmentOptions.MidlineLeft).rectTransform, Pad, CapY, 220f, 20f);
+			Ui.PositionAt(Ui.Label(w, "preview", 14f, Ui.DimColor, TextAlignmentOptions.MidlineLeft).rectTransform, Pad, CapY, 220f, 20f);
 			var box = Ui.Panel(w, Ui.Tint(0.06f), Ui.RoundSmall);
-			Ui.At(box.rectTransform, Pad, TopY, 220f, 204f);
+			Ui.PositionAt(box.rectTransform, Pad, TopY, 220f, 204f);
 
 			var tex = EzCrosshair.Pictures.Get(EzCrosshairPlugin.Pick.Value);
 			// a pick that has no picture leaves the box empty and skips sizing.
@@ -340,7 +340,7 @@ namespace EzCrosshair
 		void ScaleControl(RectTransform r)
 		{
 			const float W = 692f;  // matches Row()'s card
-			Ui.At(Ui.MakeSlider(r, 10f, 1000f, EzCrosshairPlugin.Size.Value, f =>
+			Ui.PositionAt(Ui.MakeSlider(r, 10f, 1000f, EzCrosshairPlugin.Size.Value, f =>
 			{
 				// the slider gives floats; the value is rounded, and a value that rounds to the
 				// current size writes nothing.
@@ -383,7 +383,7 @@ namespace EzCrosshair
         // the grid of crosshair pictures, with the current pick highlighted
         void Pictures(RectTransform w)
         {
-            Ui.At(Ui.Label(w, "crosshairs", 14f, Ui.Dim, TextAlignmentOptions.MidlineLeft).rectTransform, GridX, CapY, 300f, 20f);
+            Ui.PositionAt(Ui.Label(w, "crosshairs", 14f, Ui.DimColor, TextAlignmentOptions.MidlineLeft).rectTransform, GridX, CapY, 300f, 20f);
 
             var names = EzCrosshairPlugin.Names;
             var color = EzCrosshairPlugin.Tint.Value;
@@ -411,13 +411,13 @@ namespace EzCrosshair
             float fullH = rows * TileH + (rows - 1) * Gap;   // what the rows need to fit, no blank gap left at the end
 
             var view = Ui.Node("crosshairs", w);
-            Ui.At(view, GridX, TopY, viewW, viewH);
+            Ui.PositionAt(view, GridX, TopY, viewW, viewH);
             view.gameObject.AddComponent<RectMask2D>();
             // a clear graphic so the view itself takes raycasts for scrolling
             view.gameObject.AddComponent<Image>().color = new Color(0, 0, 0, 0);
 
             var content = Ui.Node("tiles", view);
-            Ui.At(content, 0f, 0f, viewW, fullH);
+            Ui.PositionAt(content, 0f, 0f, viewW, fullH);
             var scroll = view.gameObject.AddComponent<ScrollRect>();
             scroll.content = content; scroll.viewport = view;
             scroll.horizontal = false; scroll.inertia = false;
@@ -437,7 +437,7 @@ namespace EzCrosshair
                 // a thin scrollbar track beside the grid, with a thumb as tall as the
                 // share of the list that fits
                 {
-                    Ui.At(Ui.Panel(w, Ui.Tint(0.08f), null).rectTransform,
+                    Ui.PositionAt(Ui.Panel(w, Ui.Tint(0.08f), null).rectTransform,
                         GridX + viewW + 8f, TopY, 4f, viewH);
                     var thumb = Ui.Panel(w, Ui.Tint(0.5f), null);
                     // for 184 of content this is 120*120/184 ≈ 78; the 16 floor keeps the thumb
@@ -449,7 +449,7 @@ namespace EzCrosshair
                         // storing the scroll here is what keeps the grid in place after a tile
                         // click rebuilds the window.
                         _gridY = move;
-                        Ui.At(thumb.rectTransform,
+                        Ui.PositionAt(thumb.rectTransform,
                             GridX + viewW + 8f, TopY + (viewH - thumbH) * move / (fullH - viewH),
                             4f, thumbH);
                     };
@@ -467,14 +467,14 @@ namespace EzCrosshair
                 float x = (i % Columns) * (TileW + Gap), yy = (i / Columns) * (TileH + Gap);
 
                 // the highlight goes in before the button so the button draws over it.
-                if (on) Ui.At(Ui.Accent(content).rectTransform, x, yy, TileW, TileH);
+                if (on) Ui.PositionAt(Ui.Accent(content).rectTransform, x, yy, TileW, TileH);
 
                 var btn = Ui.Btn(content, null, 0f, delegate
                 {
                     EzCrosshairPlugin.Pick.Value = name;
                     Rebuild();
                 }, false);
-                Ui.At(btn.transform as RectTransform, x, yy, TileW, TileH);
+                Ui.PositionAt(btn.transform as RectTransform, x, yy, TileW, TileH);
                 // the tooltip shows the picture's name.
                 btn.gameObject.AddComponent<Hover>().Text = name;
 
@@ -497,7 +497,7 @@ namespace EzCrosshair
 
         void Colors(RectTransform w)
         {
-            Ui.At(Ui.Label(w, "color", 14f, Ui.Dim, TextAlignmentOptions.MidlineLeft).rectTransform, GridX, ColorCapY, 300f, 20f);
+            Ui.PositionAt(Ui.Label(w, "color", 14f, Ui.DimColor, TextAlignmentOptions.MidlineLeft).rectTransform, GridX, ColorCapY, 300f, 20f);
 
 			Color32 current = EzCrosshairPlugin.Tint.Value;
 			float x = GridX, y = ColorY;
@@ -507,9 +507,9 @@ namespace EzCrosshair
                 var col = sw;
 				bool on = current.r == sw.r && current.g == sw.g && current.b == sw.b;
 				// a 48 square ring, pulled back 4 on each side, around the picked 40 swatch.
-				if (on) Ui.At(Ui.Panel(w, Ui.Txt, Ui.RoundSmallRing).rectTransform, x - 4f, y - 4f, 48f, 48f);
+				if (on) Ui.PositionAt(Ui.Panel(w, Ui.Txt, Ui.RoundSmallRing).rectTransform, x - 4f, y - 4f, 48f, 48f);
 				var blob = Ui.Panel(w, col, Ui.RoundSmall); blob.raycastTarget = true;
-				Ui.At(blob.rectTransform, x, y, 40f, 40f);
+				Ui.PositionAt(blob.rectTransform, x, y, 40f, 40f);
 				var b = blob.gameObject.AddComponent<Button>();
 				// no target graphic and no navigation, so the swatch shows no press transition and
 				// keyboard navigation skips it.
@@ -557,7 +557,7 @@ namespace EzCrosshair
             float x = W - 180f - 8f - 150f;
             var sw = Ui.Panel(r, EzCrosshairPlugin.HitTint.Value, Ui.RoundSmall);
             // the swatch is only a display of the hit color, set at 306, just left of the hex box.
-            Ui.At(sw.rectTransform, x - 8f - 40f, 4f, 40f, 40f);
+            Ui.PositionAt(sw.rectTransform, x - 8f - 40f, 4f, 40f, 40f);
             HexBox(r, x, 4f, 150f, "hit color", EzCrosshairPlugin.HitTint);
         }
 
@@ -568,10 +568,10 @@ namespace EzCrosshair
         static void Row(RectTransform w, ref float y, string label, Action<RectTransform> control)
         {
             var card = Ui.Panel(w, Ui.Tint(0.06f), Ui.RoundSmall);
-            Ui.At(card.rectTransform, Pad, y, 692f, 48f);
+            Ui.PositionAt(card.rectTransform, Pad, y, 692f, 48f);
 			var lb = Ui.Label(card.transform, label, 22f, Ui.Txt, TextAlignmentOptions.MidlineLeft);
 			lb.enableWordWrapping = false;
-			Ui.At(lb.rectTransform, 16f, 0f, 400f, 48f);
+			Ui.PositionAt(lb.rectTransform, 16f, 0f, 400f, 48f);
 
 			control(card.rectTransform);
             // 48 of card plus an 8 gap.
@@ -583,9 +583,9 @@ namespace EzCrosshair
 		{
 			const float W = 692f;
 			var off = Ui.Btn(r, "off", 18f, delegate { set(false); Rebuild(); }, !on);
-			Ui.At(off.transform as RectTransform, W - 180f, 4f, CapY, 40f); Ui.Center(off);
+			Ui.PositionAt(off.transform as RectTransform, W - 180f, 4f, CapY, 40f); Ui.Center(off);
 			var yes = Ui.Btn(r, "on", 18f, delegate { set(true); Rebuild(); }, on);
-			Ui.At(yes.transform as RectTransform, W - 92f, 4f, CapY, 40f); Ui.Center(yes);
+			Ui.PositionAt(yes.transform as RectTransform, W - 92f, 4f, CapY, 40f); Ui.Center(yes);
 		}
 
 		public void ShowTip(string text, Vector2 at)
@@ -684,6 +684,55 @@ namespace EzCrosshair
     {
         public override int sortOrderPriority { get { return int.MaxValue; } }
         public override int renderOrderPriority { get { return int.MaxValue; } }
+    }
+
+    // The title drags the window. Only a drag moves it; a double click
+    // puts the window back in the middle.
+    internal sealed class WindowDrag : MonoBehaviour, IPointerDownHandler,
+        IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerClickHandler
+    {
+        public RectTransform Window;
+        public Func<Vector2, Vector2> Clamp;
+        public Action<Vector2> Moving;
+        public Action<Vector2> Moved;
+        static bool dragged;
+        /// <summary>
+        /// Starting at -10 makes the first double click pass the half-second test.
+        /// </summary>
+        static float lastDrag = -10f;
+
+        public void OnPointerDown(PointerEventData e) => dragged = false;
+
+        public void OnBeginDrag(PointerEventData e) => dragged = true;
+
+        public void OnDrag(PointerEventData e)
+        {
+            Canvas canvas = Window.GetComponentInParent<Canvas>();
+            // e.delta is in screen pixels. Dividing by the scale factor turns it into canvas
+            // units: at factor 1.333, a 40-pixel move is 30 units. Without a canvas or with a zero
+            // factor, 1 is used.
+            float f = canvas != null && canvas.rootCanvas.scaleFactor > 0f
+                ? canvas.rootCanvas.scaleFactor : 1f;
+            Window.anchoredPosition = Clamp(Window.anchoredPosition + e.delta / f);
+            Moving(Window.anchoredPosition);
+        }
+
+        // A drag also ends with a click; that one must not reset the window.
+        public void OnEndDrag(PointerEventData e)
+        {
+            lastDrag = Time.unscaledTime;
+            Moved(Window.anchoredPosition);
+        }
+
+        public void OnPointerClick(PointerEventData e)
+        {
+            // Only a double click resets the window. A click that ends a drag, or comes within
+            // half a second after one, is ignored. Unscaled time keeps the count running even
+            // while the time scale is stopped.
+            if (e.clickCount < 2 || dragged || Time.unscaledTime - lastDrag < 0.5f) return;
+            Window.anchoredPosition = Vector2.zero;
+            Moved(Vector2.zero);
+        }
     }
 
     /// <summary>

@@ -19,6 +19,14 @@ namespace EzCrosshair
         private int _screenW;
         private int _screenH;
         private float _scale = -1f;
+        /// Set when a setting changes or a replay binds, so the picture is laid out again.
+        internal static bool Dirty;
+
+        /// Called as a replay view binds its HUD: lays the picture out again for it.
+        public void ForReplay()
+        {
+            Dirty = true;
+        }
 
         private void Make()
         {
@@ -104,15 +112,15 @@ namespace EzCrosshair
                 ((Graphic)_image).color = want2;
             }
 
-            // The scale is held to 0..2; at 0 the picture shrinks to zero pixels rather than being
-            // hidden.
-            float scale = Mathf.Clamp(EzCrosshairPlugin.Scale.Value, 0f, 2f);
+            // The size setting, held to its range, as a multiple of the picture's own pixels.
+            float scale = EzCrosshairPlugin.Factor;
             // Size and position are recomputed only when the picture, scale or screen size
-            // changes, so a change in canvas scale alone is not picked up until one of these
-            // changes.
-            if (_shown != EzCrosshairPlugin.Pick.Value || scale != _scale
+            // changes or the overlay is marked dirty, so a change in canvas scale alone is not
+            // picked up until one of these happens.
+            if (Dirty || _shown != EzCrosshairPlugin.Pick.Value || scale != _scale
                 || Screen.width != _screenW || Screen.height != _screenH)
             {
+                Dirty = false;
                 _shown = EzCrosshairPlugin.Pick.Value;
                 _scale = scale;
                 _screenW = Screen.width;
@@ -131,15 +139,13 @@ namespace EzCrosshair
         }
 
         /// The size a picture takes on the screen, in pixels of the physical screen,
-        /// at the given overall scale, relative to a screen 1080 pixels high.
+        /// at the given scale: at 1, one picture pixel to one screen pixel at any resolution.
         public static Vector2Int ScreenSize(Texture2D tex, float scale)
         {
-            // Sizes follow screen height only, so on a 2160-high screen at scale 1 a 32x32 picture
-            // becomes 64x64; at 720 high it is 21x21 after rounding.
-            float s = scale * Screen.height / 1080f;
+            // A 32x32 picture at scale 1.5 becomes 48x48 on every screen.
             return new Vector2Int(
-                Mathf.RoundToInt(tex.width * s),
-                Mathf.RoundToInt(tex.height * s));
+                Mathf.RoundToInt(tex.width * scale),
+                Mathf.RoundToInt(tex.height * scale));
         }
 
         /// The last reason logged for hiding the picture, so that each change
@@ -162,7 +168,7 @@ namespace EzCrosshair
         /// The reason the picture is not shown, or null when it is.
         private static string WhyHidden()
         {
-            if (!EzCrosshairPlugin.EnabledEntry.Value)
+            if (!EzCrosshairPlugin.Ours)
             {
                 return "turned off";
             }
@@ -187,8 +193,9 @@ namespace EzCrosshair
             {
                 return "main menu";
             }
-            // A main camera is taken to mean the player is dead or watching.
-            if (Camera.main != null)
+            // A main camera is taken to mean the player is dead or watching, unless a replay is
+            // showing.
+            if (Camera.main != null && !EzCrosshairPlugin.Replay)
             {
                 return "dead or watching";
             }

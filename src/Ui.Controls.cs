@@ -59,7 +59,7 @@ namespace EzCrosshair
         {
             var img = Ui.Panel(parent, FieldStyle.Fill, Ui.RoundSmall);
             img.raycastTarget = true;             // the field is the click target
-            Ui.At(img.rectTransform, x, y, w, h);
+            Ui.PositionAt(img.rectTransform, x, y, w, h);
             var edge = Ui.Edge(img, FieldStyle.EdgeIdle, true);
             edge.raycastTarget = false;
 
@@ -71,7 +71,7 @@ namespace EzCrosshair
                 icon.color = Ui.Mix(0.5f);
                 icon.raycastTarget = false;
                 // Centred vertically; with h = 36 the icon sits at y = 9.
-                Ui.At(icon.rectTransform, 12f, (h - 18f) / 2, 18f, 18f);
+                Ui.PositionAt(icon.rectTransform, 12f, (h - 18f) / 2, 18f, 18f);
                 inset = 40f;
             }
 
@@ -150,7 +150,7 @@ namespace EzCrosshair
             // TMP's own blink is switched off here; the caret is blinked
             // from LateUpdate instead and reset by a keystroke.
             f.caretBlinkRate = 0f;
-            f.selectionColor = Ui.A(Ui.Txt, 0.35f);
+            f.selectionColor = Ui.WithAlpha(Ui.Txt, 0.35f);
             f.SetTextWithoutNotify(o.Text ?? "");
 
             if (o.Changed != null) f.onValueChanged.AddListener(v => o.Changed(v));
@@ -244,5 +244,13 @@ namespace EzCrosshair
                 }
             }
         }
+    }
+
+    /// <summary>The text fields' colours, set by Ui.LoadColors, and the icon drawn at a field's left.</summary>
+    internal static class FieldStyle
+    {
+        public static Color Fill, EdgeIdle, EdgeTyping;
+
+        public static Texture Icon() { return Ui.RoundSmall.texture; }
     }
 }

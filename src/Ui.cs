@@ -27,6 +27,14 @@ namespace EzCrosshair
         public static Color WithAlpha(Color c, float a) { c.a = a; return c; }
         public static Color Tint(float k) { return WithAlpha(Txt, k); }
 
+        /// <summary>Sets the text fields' colours from the palette; the menu calls it as it opens.</summary>
+        public static void LoadColors()
+        {
+            FieldStyle.Fill = Tint(0.06f);
+            FieldStyle.EdgeIdle = Tint(0.2f);
+            FieldStyle.EdgeTyping = Tint(0.5f);
+        }
+
         /// <summary>
         /// Must run before any panel or label is built, because those read the sprites and Font.
         /// Later calls keep the values already made.
@@ -176,6 +184,9 @@ namespace EzCrosshair
             if (s != null) { img.sprite = s; img.type = Image.Type.Sliced; }
             return img;
         }
+
+        /// <summary>The see-through glass window the menu opens on.</summary>
+        public static Image Window(Transform parent) { return Window(parent, GlassAlpha, GlassColor); }
 
         public static Image Window(Transform parent, float alpha, Color color)
         {
@@ -370,7 +381,7 @@ namespace EzCrosshair
             scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
             scaler.referenceResolution = new Vector2(1920, 1080);
             scaler.matchWidthOrHeight = 1f;
-            go.AddComponent<GraphicRaycaster>();
+            go.AddComponent<TopRaycaster>();
             return canvas;
         }
 

@@ -187,7 +187,7 @@ namespace UnityEngine
             }
         }
 
-        public Transform transform { get; }
+        public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
@@ -198,6 +198,17 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // A canvas needs a RectTransform, which the engine puts in place of the plain one.
+            if (type == typeof(Canvas) && !(transform is RectTransform))
+            {
+                var rect = new RectTransform { gameObject = this };
+                rect.SetParent(transform.parent);
+                foreach (var child in transform.children.ToList()) child.SetParent(rect);
+                transform.SetParent(null);
+                parts[parts.IndexOf(transform)] = rect;
+                Live.Remove(transform);
+                transform = rect;
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             parts.Add(c);

@@ -1,0 +1,82 @@
+/*
+ * The overlay: the picked picture at the middle of the screen, at its size, shown only while the
+ * game's own crosshair would be.
+ */
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace EzCrosshair.Tests
+{
+    public class OverlayTests
+    {
+        static RawImage Picture() { return Game.Find<RawImage>(i => i.name == "Crosshair"); }
+
+        [Fact]
+        public void PickIsShownCentredAtItsSizeOverTheHud()
+        {
+            Game.Start();
+            EzCrosshairPlugin.Pick.Value = "plus";
+            EzCrosshairPlugin.Size.Value = 250;
+            Screen.height = 2160;
+            Host.Step();
+
+            var picture = Picture();
+            var tex = Pictures.Get("plus");
+            Assert.True(picture.enabled);
+            Assert.Same(tex, picture.texture);
+            // One picture pixel to 2.5 screen pixels, whatever the screen's height.
+            var size = new Vector2(Mathf.RoundToInt(tex.width * 2.5f), Mathf.RoundToInt(tex.height * 2.5f));
+            Assert.Equal(size, picture.rectTransform.sizeDelta);
+            Assert.Equal(new Vector2(Mathf.Floor((1920 - size.x) / 2), Mathf.Floor((2160 - size.y) / 2)),
+                picture.rectTransform.anchoredPosition);
+            Assert.Equal(5, picture.canvas.sortingOrder);
+        }
+
+        [Fact]
+        public void PictureHidesWheneverTheGameHidesItsCrosshair()
+        {
+            Game.Start();
+            var cross = Crosshair.Instance;
+            UnityEngine.Object.DontDestroyOnLoad(cross.image.canvas.gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(cross.player.gameObject);
+            cross.canScopeAim = true;
+            cross.aimCrosshair = new Sprite();
+            cross.invisibleCrosshair = new Sprite();
+            Action<Action, Action> hides = (hide, show) =>
+            {
+                hide();
+                Host.Step();
+                Assert.False(Picture().enabled);
+                show();
+                Host.Step();
+                Assert.True(Picture().enabled);
+            };
+
+            hides(() => EzCrosshairPlugin.On.Value = false, () => EzCrosshairPlugin.On.Value = true);
+            hides(() => cross.enabled = false, () => cross.enabled = true);
+            hides(() => cross.image.canvas.enabled = false, () => cross.image.canvas.enabled = true);
+            var camera = new GameObject("Spectator").AddComponent<Camera>();
+            camera.gameObject.tag = "MainCamera";
+            hides(() => camera.enabled = true, () => camera.enabled = false);
+            hides(() => cross.player.isAiming = true, () => EzCrosshairPlugin.ShowScoped.Value = true);
+            hides(() => SceneManager.LoadScene("MainMenu"), () => SceneManager.LoadScene("Round"));
+        }
+
+        [Fact]
+        public void PickWhosePictureFailsToLoadIsHidden()
+        {
+            Game.Start();
+            // The one offered picture whose stored PNG is damaged.
+            const string Broken = "prilika 2 2inverted";
+            EzCrosshairPlugin.Pick.Value = Broken;
+            Host.Step();
+
+            Assert.False(Picture().enabled);
+            Assert.All(EzCrosshairPlugin.Names, name => Assert.Equal(name == Broken, Pictures.Get(name) == null));
+            Assert.Null(Pictures.Get("no such crosshair"));
+        }
+    }
+}

@@ -57,6 +57,7 @@ namespace EzCrosshair
         internal static ConfigEntry<Color> Tint;
         internal static ConfigEntry<bool> HitOn;
         internal static ConfigEntry<Color> HitTint;
+        internal static float LastHit = float.NegativeInfinity; // unscaled time of the last hit
         internal static ConfigEntry<int> Size; // percent of one picture pixel per screen pixel
         internal const int MinSize = 10;
         internal const int MaxSize = 1000;
@@ -220,6 +221,12 @@ namespace EzCrosshair
             }
         }
 
+        // Only notes when the player's shot landed; the overlay picks the hit color from it.
+        private static void HitPostfix()
+        {
+            LastHit = Time.unscaledTime;
+        }
+
         private void Awake()
         {
             // Set first, because the rest of the plugin logs through it.
@@ -269,11 +276,13 @@ namespace EzCrosshair
             // each of its updates.
             try
             {
-                // All four patches share one try, so a failing patch leaves the ones after it
+                // All five patches share one try, so a failing patch leaves the ones after it
                 // unapplied.
                 var harmony = new Harmony(Guid);
                 harmony.Patch(AccessTools.Method(typeof(Crosshair), "Update"),
                     postfix: new HarmonyMethod(typeof(EzCrosshairPlugin), nameof(GameCrosshairPostfix)));
+                harmony.Patch(AccessTools.Method(typeof(Crosshair), "Hit"),
+                    postfix: new HarmonyMethod(typeof(EzCrosshairPlugin), nameof(HitPostfix)));
                 // While our menu is open the game stays paused with a free cursor.
                 harmony.Patch(AccessTools.Method(typeof(PauseManager), "Update"),
                     prefix: new HarmonyMethod(typeof(EzCrosshairPlugin), nameof(PauseUpdatePrefix)));

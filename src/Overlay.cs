@@ -19,6 +19,7 @@ namespace EzCrosshair
         private int _screenW;
         private int _screenH;
         private float _scale = -1f;
+        private const float HitMoment = 0.25f; // seconds of unscaled time the hit color stays
         /// Set when a setting changes or a replay binds, so the picture is laid out again.
         internal static bool Dirty;
 
@@ -106,7 +107,9 @@ namespace EzCrosshair
             {
                 _image.texture = tex;
             }
-            Color want2 = EzCrosshairPlugin.Tint.Value;
+            // The hit color for a moment after a hit, while Hit Color is on.
+            Color want2 = EzCrosshairPlugin.HitOn.Value && Time.unscaledTime - EzCrosshairPlugin.LastHit < HitMoment
+                ? EzCrosshairPlugin.HitTint.Value : EzCrosshairPlugin.Tint.Value;
             if (((Graphic)_image).color != want2)
             {
                 ((Graphic)_image).color = want2;

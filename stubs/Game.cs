@@ -1,8 +1,9 @@
 /*
  * Stand-in for the game's own classes that the add-on patches and reads: not the game, only the
  * members the add-on calls. The crosshair swaps to its invisible sprite while its player aims
- * through a scope, the pause manager toggles the pause on escape and locks the cursor during play,
- * and the window tween slides its window away on escape.
+ * through a scope and is told of each hit (Hit, an assumption about the game), the pause manager
+ * toggles the pause on escape and locks the cursor during play, and the window tween slides its
+ * window away on escape.
  */
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -29,6 +30,10 @@ public class Crosshair : MonoBehaviour
     {
         if (image != null) image.sprite = canScopeAim && player != null && player.isAiming ? invisibleCrosshair : aimCrosshair;
     }
+
+    /// <summary>Called by the game when the player's shot lands on someone.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Hit() { }
 }
 
 public class PauseManager : MonoBehaviour

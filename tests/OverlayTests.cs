@@ -78,5 +78,28 @@ namespace EzCrosshair.Tests
             Assert.All(EzCrosshairPlugin.Names, name => Assert.Equal(name == Broken, Pictures.Get(name) == null));
             Assert.Null(Pictures.Get("no such crosshair"));
         }
+
+        [Fact]
+        public void HitTurnsThePictureTheHitColorForAMomentWhileHitColorIsOn()
+        {
+            Game.Start();
+            var color = new Color(0f, 1f, 0f);
+            var hitColor = new Color(1f, 0f, 0f);
+            EzCrosshairPlugin.Tint.Value = color;
+            EzCrosshairPlugin.HitTint.Value = hitColor;
+            Action<bool, Color> hit = (on, during) =>
+            {
+                EzCrosshairPlugin.HitOn.Value = on;
+                Crosshair.Instance.Hit();
+                Host.Step();
+                Assert.Equal(during, Picture().color);
+                // Half a second later the moment is over.
+                Host.Step(30);
+                Assert.Equal(color, Picture().color);
+            };
+
+            hit(true, hitColor);
+            hit(false, color);
+        }
     }
 }

@@ -117,7 +117,7 @@ namespace EzCrosshair
                 // The space between "2" and "2inverted" belongs to the key. "prilika 2inverted"
                 // does not match this label or any other one.
                 case "prilika 2 2inverted":
-                    return "iVBORw0KGgoAAAANSUhEUgAAAAwAAAAMCAYAAABWdVznAAAAqElEQVR42pVSsQ3DMAxkMnr3rOxackAA54gc4E/0UI7I0N39iB1qGW7TDibAQTYlgbQnkuiwVm61fgB4Vr5B0plLKfxGPcuua2IXmBlVlapKM+t7szesPllVCeCDqtpvWtt0M2uiGGMjgH5Tnt3geZ4AgBhjHwJEBNd1ebnNGMRco8NxHLfLEAKWZcG+72gx/zItIhQRppSYUrqZvsXqwn+xDj3cNPo1XjbtBijKF0yLAAAAAElFTkSuQmCC";
+                    return "iVBORw0KGgoAAAANSUhEUgAAAAwAAAAMCAYAAABWdVznAAAAqElEQVR42pVSsQ3DMAxjMnr3rOxackAA54gc4E/0UI7I0N39iB1qGW7TDibAQTYlgbQnkuiwVm61fgB4Vr5B0plLKfxGPcuua2IXmBlVlapKM+t7szesPllVCeCDqtpvWtt0M2uiGGMjgH5Tnt3geZ4AgBhjHwJEBNd1ebnNGMRco8NxHLfLEAKWZcG+72gx/zItIhQRppSYUrqZvsXqwn+xDj3cNPo1XjbtBijKF0yLAAAAAElFTkSuQmCC";
                 case "prilika 3inverted":
                     return "iVBORw0KGgoAAAANSUhEUgAAABIAAAASCAYAAABWzo5XAAAAg0lEQVR42uWUSwrAIBBDk+K9oyefbmqxMv6Ki0IDgsoQ9UUFBrJLo7owMokx3n2SxKrMzCQZAANgkro7O7BJ3zMKJZNZduU4BxDqdHryau4063RWW05zHyOS7PFJKQEAJDWPS5IhA/PMaiYeowfscmKUYuuZ/OFmeyxKTjmd1yvNfmwn33Zvbx84hdEAAAAASUVORK5CYII=";
                 case "prilika 5 2invertedaa":

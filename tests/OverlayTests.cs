@@ -66,17 +66,12 @@ namespace EzCrosshair.Tests
         }
 
         [Fact]
-        public void PickWhosePictureFailsToLoadIsHidden()
+        public void NameWithNoStoredPictureGivesNoneAndEveryOfferedNameGivesOne()
         {
             Game.Start();
-            // The one offered picture whose stored PNG is damaged.
-            const string Broken = "prilika 2 2inverted";
-            EzCrosshairPlugin.Pick.Value = Broken;
-            Host.Step();
 
-            Assert.False(Picture().enabled);
-            Assert.All(EzCrosshairPlugin.Names, name => Assert.Equal(name == Broken, Pictures.Get(name) == null));
             Assert.Null(Pictures.Get("no such crosshair"));
+            Assert.All(EzCrosshairPlugin.Names, name => Assert.NotNull(Pictures.Get(name)));
         }
 
         [Fact]

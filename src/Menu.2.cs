@@ -328,7 +328,7 @@ namespace EzCrosshair
                     if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
                     {
                         // "5" becomes 2. Text that does not parse, or gives the same value, puts
-                        // back the value shown when the box was built.
+                        // back the current scale, which the slider may have moved since.
                         f = Mathf.Clamp(f, 0f, 2f);
                         if (Mathf.Abs(f - EzCrosshairPlugin.Scale.Value) > 0.0001f)
                         {
@@ -338,7 +338,7 @@ namespace EzCrosshair
                             return;
                         }
                     }
-                    if (box2 != null) box2.SetTextWithoutNotify(shown);
+                    if (box2 != null) box2.SetTextWithoutNotify(EzCrosshairPlugin.Scale.Value.ToString("0.00", CultureInfo.InvariantCulture));
                 }
             });
             _scaleBox = box2;
@@ -548,9 +548,9 @@ namespace EzCrosshair
             {
                 if (k == KeyCode.None || k == KeyCode.Escape) continue;
                 if (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6) continue; // clicks, not keys
-                // Stops at the first code at or above Joystick1Button0. This relies on GetValues
+                // Stops at the first code at or above JoystickButton0. This relies on GetValues
                 // returning codes in ascending order.
-                if (k >= KeyCode.Joystick1Button0) break; // joystick buttons come last
+                if (k >= KeyCode.JoystickButton0) break; // joystick buttons come last
                 if (!KeyDown(k)) continue;
                 // If several keys go down in one frame, the lowest code wins.
                 EzCrosshairPlugin.MenuKey.Value = k;

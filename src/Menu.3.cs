@@ -457,6 +457,8 @@ namespace EzCrosshair
 
         public void OnPointerClick(PointerEventData e)
         {
+            // The shown text is the last good value, since the scale slider writes it directly.
+            if (!_editing) _good = _text.text;
             _editing = true;
             // Clicking clears the text, so the user types a fresh value instead of editing the old
             // one.

@@ -355,7 +355,8 @@ namespace EzCrosshair
 				SizePreview();
 			}).transform as RectTransform, W - 360f, 12f, 240f, 24f);
 
-			// the value at build time; leaving the box with bad or unchanged text puts this back.
+			// the value at build time; leaving the box with bad or unchanged text puts back the
+			// current size, which the slider may have moved since.
 			string shown = EzCrosshairPlugin.Size.Value.ToString(CultureInfo.InvariantCulture);
 			TextBox box = null;
 			box = TextBox.Make(r, W - 100f, 4f, 92f, 40f, new TextBox.Options {
@@ -375,7 +376,7 @@ namespace EzCrosshair
 							return;
 						}
 					}
-					if (box != null) box.SetTextWithoutNotify(shown);
+					if (box != null) box.SetTextWithoutNotify(EzCrosshairPlugin.Size.Value.ToString(CultureInfo.InvariantCulture));
 				}});
 			_scaleBox = box;
 		}

@@ -63,6 +63,12 @@ namespace EzCrosshair.Tests
             Type(Game.Find<TextBox>(b => b.text == "100"), "5\n");
             Assert.Equal(10, EzCrosshairPlugin.Size.Value);
             Assert.Equal(10f, Game.Find<Slider>(s => true).value);
+            // After a slider move, leaving the box unchanged keeps the size the slider set.
+            Game.Find<Slider>(s => true).value = 250f;
+            var sizeBox = Game.Find<TextBox>(b => b.text == "250");
+            EventSystem.current.SetSelectedGameObject(sizeBox.gameObject);
+            EventSystem.current.SetSelectedGameObject(null);
+            Assert.Equal("250", sizeBox.text);
             Click("on", "show while scoped");
             Assert.True(EzCrosshairPlugin.ShowScoped.Value);
             Click("off", "use this crosshair");

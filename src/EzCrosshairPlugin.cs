@@ -144,7 +144,7 @@ namespace EzCrosshair
             foreach (var pair in config)
             {
                 // A reference comparison, so only the MenuKey entry itself is left out.
-                if ((object)pair.Value != MenuKey)
+                if (pair.Value != MenuKey)
                 {
                     own.Add(pair.Value);
                 }
@@ -256,10 +256,10 @@ namespace EzCrosshair
                     // The old entry is dropped and the file saved even when its text does not
                     // parse.
                     orphans.Remove(old);
-                    float text;
-                    if (float.TryParse(raw, NumberStyles.Float, CultureInfo.InvariantCulture, out text))
+                    float scale;
+                    if (float.TryParse(raw, NumberStyles.Float, CultureInfo.InvariantCulture, out scale))
                     {
-                        Size.Value = Mathf.Clamp(Mathf.RoundToInt(text * 100f), MinSize, MaxSize);
+                        Size.Value = Mathf.Clamp(Mathf.RoundToInt(scale * 100f), MinSize, MaxSize);
                     }
                     Config.Save();
                 }

@@ -108,11 +108,11 @@ namespace EzCrosshair
                 _image.texture = tex;
             }
             // The hit color for a moment after a hit, while Hit Color is on.
-            Color want2 = EzCrosshairPlugin.HitOn.Value && Time.unscaledTime - EzCrosshairPlugin.LastHit < HitMoment
+            Color tint = EzCrosshairPlugin.HitOn.Value && Time.unscaledTime - EzCrosshairPlugin.LastHit < HitMoment
                 ? EzCrosshairPlugin.HitTint.Value : EzCrosshairPlugin.Tint.Value;
-            if (((Graphic)_image).color != want2)
+            if (_image.color != tint)
             {
-                ((Graphic)_image).color = want2;
+                _image.color = tint;
             }
 
             // The size setting, held to its range, as a multiple of the picture's own pixels.

@@ -16,7 +16,6 @@ namespace EzCrosshair
         {
             Texture2D t;
             if (Loaded.TryGetValue(name, out t)) return t;
-            t = null;
             try
             {
                 string b64 = Images.Get(name);

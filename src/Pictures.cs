@@ -23,7 +23,6 @@ namespace EzCrosshair
             {
                 return tex;
             }
-            tex = null;
             try
             {
                 string b64 = Images.Get(name);

@@ -140,9 +140,8 @@ namespace EzCrosshair
             f.onFocusSelectAll = o.Key == null;              // a full-text field selects once
             if (o.Filter != null)
             {
-                var filter = o.Filter;
                 // The filter runs once per typed character; a returned '\0' is not inserted.
-                f.onValidateInput = (s, i, c) => filter(c);
+                f.onValidateInput = (s, i, c) => o.Filter(c);
             }
             f.customCaretColor = true;
             f.caretColor = Ui.Txt;

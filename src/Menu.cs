@@ -33,7 +33,8 @@ namespace EzCrosshair
 		};
 
 		/// <summary>
-		/// window size and left margin in the same units as every position handed to Ui.At below.
+		/// window size and left margin in the same units as every position handed to
+		/// Ui.PositionAt below.
 		/// </summary>
 		const float W = 748f, H = 636f, Pad = 28f;
 		const float CapY = 84f;
@@ -155,10 +156,10 @@ namespace EzCrosshair
 		{
 			// width of the screen in design units. at 1920x1080 it is 1920 and maxX = (1920-748)/2
 			// = 586; at 1440x1080 maxX is 346. y is held within ±222.
-			float cw = 1080f * (float)Screen.width / Mathf.Max(1f, Screen.height);
+			float cw = 1080f * Screen.width / Mathf.Max(1f, Screen.height);
 			float maxX = Mathf.Max(0f, (cw - W) / 2f);
-			float minY = Mathf.Max(0f, 222f);
-			return new Vector2(Mathf.Clamp(p.x, -maxX, maxX), Mathf.Clamp(p.y, -minY, minY));
+			float maxY = 222f;
+			return new Vector2(Mathf.Clamp(p.x, -maxX, maxX), Mathf.Clamp(p.y, -maxY, maxY));
 		}
 
 		static void SaveSpot(Vector2 p)
@@ -340,7 +341,7 @@ namespace EzCrosshair
 		void ScaleControl(RectTransform r)
 		{
 			const float W = 692f;  // matches Row()'s card
-			Ui.PositionAt(Ui.MakeSlider(r, 10f, 1000f, EzCrosshairPlugin.Size.Value, f =>
+			Ui.PositionAt(Ui.MakeSlider(r, EzCrosshairPlugin.MinSize, EzCrosshairPlugin.MaxSize, EzCrosshairPlugin.Size.Value, f =>
 			{
 				// the slider gives floats; the value is rounded, and a value that rounds to the
 				// current size writes nothing.
@@ -368,7 +369,7 @@ namespace EzCrosshair
 					{
 						// "5" becomes 10 and "9999" becomes 1000. an empty box fails the parse and
 						// falls through to restore the text.
-						v = Mathf.Clamp(v, 10, 1000);
+						v = Mathf.Clamp(v, EzCrosshairPlugin.MinSize, EzCrosshairPlugin.MaxSize);
 						if (v != EzCrosshairPlugin.Size.Value)
 						{
 							EzCrosshairPlugin.Size.Value = v;
@@ -505,17 +506,16 @@ namespace EzCrosshair
 
 			foreach (var sw in Swatches)
 			{
-                var col = sw;
 				bool on = current.r == sw.r && current.g == sw.g && current.b == sw.b;
 				// a 48 square ring, pulled back 4 on each side, around the picked 40 swatch.
 				if (on) Ui.PositionAt(Ui.Panel(w, Ui.Txt, Ui.RoundSmallRing).rectTransform, x - 4f, y - 4f, 48f, 48f);
-				var blob = Ui.Panel(w, col, Ui.RoundSmall); blob.raycastTarget = true;
+				var blob = Ui.Panel(w, sw, Ui.RoundSmall); blob.raycastTarget = true;
 				Ui.PositionAt(blob.rectTransform, x, y, 40f, 40f);
 				var b = blob.gameObject.AddComponent<Button>();
 				// no target graphic and no navigation, so the swatch shows no press transition and
 				// keyboard navigation skips it.
 				b.targetGraphic = null; b.navigation = new Navigation { mode = Navigation.Mode.None };
-				b.onClick.AddListener(delegate { EzCrosshairPlugin.Tint.Value = col; Rebuild(); });
+				b.onClick.AddListener(delegate { EzCrosshairPlugin.Tint.Value = sw; Rebuild(); });
 				// seven swatches end the row at 272 + 7*48 = 608, which leaves the hex box 720 -
 				// 616 = 104 wide.
 				x += 48f;
@@ -576,7 +576,7 @@ namespace EzCrosshair
 
 			control(card.rectTransform);
             // 48 of card plus an 8 gap.
-            y += TileH;
+            y += 56f;
 		}
 
 		// two off/on buttons on a card
@@ -584,9 +584,9 @@ namespace EzCrosshair
 		{
 			const float W = 692f;
 			var off = Ui.Btn(r, "off", 18f, delegate { set(false); Rebuild(); }, !on);
-			Ui.PositionAt(off.transform as RectTransform, W - 180f, 4f, CapY, 40f); Ui.Center(off);
+			Ui.PositionAt(off.transform as RectTransform, W - 180f, 4f, 84f, 40f); Ui.Center(off);
 			var yes = Ui.Btn(r, "on", 18f, delegate { set(true); Rebuild(); }, on);
-			Ui.PositionAt(yes.transform as RectTransform, W - 92f, 4f, CapY, 40f); Ui.Center(yes);
+			Ui.PositionAt(yes.transform as RectTransform, W - 92f, 4f, 84f, 40f); Ui.Center(yes);
 		}
 
 		public void ShowTip(string text, Vector2 at)

@@ -129,7 +129,7 @@ namespace EzCrosshair
             // Half the canvas width, in units of a 1080-tall canvas. At 1920x1080 halfX is 960,
             // limitX is 960 - 374 = 586 and limitY is 540 - 318 = 222. The Max(0) keeps the range
             // valid when the window is wider than the canvas.
-            float halfX = 1080f * Screen.width / Mathf.Max(1f, (float)Screen.height) / 2f;
+            float halfX = 1080f * Screen.width / Mathf.Max(1f, Screen.height) / 2f;
             float limitX = Mathf.Max(0f, halfX - W / 2f);
             float limitY = Mathf.Max(0f, 540f - H / 2f);
             return new Vector2(Mathf.Clamp(p.x, -limitX, limitX), Mathf.Clamp(p.y, -limitY, limitY));
@@ -206,7 +206,7 @@ namespace EzCrosshair
             // The title is the handle: dragging it moves the window.
             Image title = Ui.Panel(win, new Color(0, 0, 0, 0));
             title.raycastTarget = true;
-            Ui.At(title.rectTransform, 0, 0, W, 72);
+            Ui.PositionAt(title.rectTransform, 0, 0, W, 72);
             WindowDrag drag = title.gameObject.AddComponent<WindowDrag>();
             drag.Window = win;
             // Moving only updates the cached spot, so a rebuild during a drag keeps the window
@@ -215,11 +215,11 @@ namespace EzCrosshair
             drag.Moving = delegate (Vector2 p) { spot = p; };
             drag.Moved = SaveSpot;
 
-            Ui.At(Ui.Label(win, "ezCrosshair", 26f, Ui.Txt,
+            Ui.PositionAt(Ui.Label(win, "ezCrosshair", 26f, Ui.Txt,
                 TextAlignmentOptions.MidlineLeft).rectTransform,
                 Pad, 16, 400, 40);
             Button close = Ui.Btn(win, "x", 20f, Close);
-            Ui.At((RectTransform)close.transform, W - Pad - 36, 16, 40, 40);
+            Ui.PositionAt((RectTransform)close.transform, W - Pad - 36, 16, 40, 40);
             Ui.Center(close);
 
             Preview(win);
@@ -240,7 +240,7 @@ namespace EzCrosshair
             {
                 Button key = Ui.Btn(r, _rebinding ? "press a key"
                     : KeyLabel(EzCrosshairPlugin.MenuKey.Value), 20f, () => { _rebinding = true; Rebuild(); }, _rebinding);
-                Ui.At((RectTransform)key.transform, 692 - 220, 4, 220, 40);
+                Ui.PositionAt((RectTransform)key.transform, 692 - 220, 4, 220, 40);
                 Ui.Center(key);
             });
 
@@ -251,7 +251,7 @@ namespace EzCrosshair
 
             // The one pop-up: it sits above the window's edges, so it is
             // across the top of the canvas. Off until there is a word for it.
-            Image tip = Ui.Panel(root, Ui.A(Ui.Mix(0.16f), 0.95f), Ui.RoundSmall);
+            Image tip = Ui.Panel(root, Ui.WithAlpha(Ui.Mix(0.16f), 0.95f), Ui.RoundSmall);
             Ui.Edge(tip, Ui.Tint(0.3f), true);
             _tip = tip.rectTransform;
             // The anchor is bottom-left, like screen coordinates, and the pivot is top-left, so
@@ -268,10 +268,10 @@ namespace EzCrosshair
 
         void Preview(RectTransform w)
         {
-            Ui.At(Ui.Label(w, "preview", 14f, Ui.Dim,
+            Ui.PositionAt(Ui.Label(w, "preview", 14f, Ui.DimColor,
                 TextAlignmentOptions.MidlineLeft).rectTransform, Pad, CapY, 220, 20);
             Image wellImg = Ui.Panel(w, Ui.Tint(0.06f), Ui.RoundSmall);
-            Ui.At(wellImg.rectTransform, Pad, TopY, 220, 204);
+            Ui.PositionAt(wellImg.rectTransform, Pad, TopY, 220, 204);
 
             Texture2D tex = EzCrosshair.Pictures.Get(EzCrosshairPlugin.Pick.Value);
             if (tex == null) return;
@@ -312,7 +312,7 @@ namespace EzCrosshair
                     _scaleBox.SetTextWithoutNotify(v.ToString("0.00", CultureInfo.InvariantCulture));
                 SizePreview();
             });
-            Ui.At((RectTransform)s.transform, right - 360, 12, 240, 24);
+            Ui.PositionAt((RectTransform)s.transform, right - 360, 12, 240, 24);
 
             string shown = EzCrosshairPlugin.Scale.Value.ToString("0.00", CultureInfo.InvariantCulture);
             // Declared first so the Left handler can refer to the box it belongs to.
@@ -348,7 +348,7 @@ namespace EzCrosshair
 
         void Pictures(RectTransform w)
         {
-            Ui.At(Ui.Label(w, "crosshairs", 14f, Ui.Dim,
+            Ui.PositionAt(Ui.Label(w, "crosshairs", 14f, Ui.DimColor,
                 TextAlignmentOptions.MidlineLeft).rectTransform, GridX, CapY, 300, 20);
             string[] names = EzCrosshairPlugin.Names;
             Color tint = EzCrosshairPlugin.Tint.Value;
@@ -373,14 +373,14 @@ namespace EzCrosshair
                 float cy = TopY + (i / Columns) * (TileH + Gap);
 
                 // The accent is made before the tile, so it draws behind it.
-                if (left) Ui.At(Ui.Accent(w).rectTransform, x, cy, TileW, TileH);
+                if (left) Ui.PositionAt(Ui.Accent(w).rectTransform, x, cy, TileW, TileH);
 
                 Button tile = Ui.Btn(w, null, 0, () =>
                 {
                     EzCrosshairPlugin.Pick.Value = name;
                     Rebuild();
                 });
-                Ui.At((RectTransform)tile.transform, x, cy, TileW, TileH);
+                Ui.PositionAt((RectTransform)tile.transform, x, cy, TileW, TileH);
                 tile.gameObject.AddComponent<Hover>().Text = name;
 
                 // A name with no picture still gets an empty, clickable tile.
@@ -400,7 +400,7 @@ namespace EzCrosshair
 
         void Colors(RectTransform w)
         {
-            Ui.At(Ui.Label(w, "color", 14f, Ui.Dim,
+            Ui.PositionAt(Ui.Label(w, "color", 14f, Ui.DimColor,
                 TextAlignmentOptions.MidlineLeft).rectTransform, GridX, ColorCapY, 300, 20);
             Color32 cur = EzCrosshairPlugin.Tint.Value;
             float x = GridX;
@@ -410,10 +410,10 @@ namespace EzCrosshair
                 Color32 col = c;
                 // Only red, green and blue are compared, so alpha never hides the ring.
                 if (cur.r == c.r && cur.g == c.g && cur.b == c.b)
-                    Ui.At(Ui.Panel(w, Ui.Txt, Ui.RoundSmallRing).rectTransform, x - 4, cy - 4, 48, 48);
+                    Ui.PositionAt(Ui.Panel(w, Ui.Txt, Ui.RoundSmallRing).rectTransform, x - 4, cy - 4, 48, 48);
                 Image swatch = Ui.Panel(w, col, Ui.RoundSmall);
                 swatch.raycastTarget = true;    // holes must take clicks too
-                Ui.At(swatch.rectTransform, x, cy, 40, 40);
+                Ui.PositionAt(swatch.rectTransform, x, cy, 40, 40);
                 Button b = swatch.gameObject.AddComponent<Button>();
                 b.targetGraphic = null;         // the panel stays itself
                 b.navigation = new Navigation { mode = Navigation.Mode.None };
@@ -469,7 +469,7 @@ namespace EzCrosshair
             float X = W - Pad;
             // From the right: the switches start at 512, the hex box covers 354 to 504, and the
             // swatch covers 306 to 346, with gaps of 8.
-            Ui.At(Ui.Panel(r, EzCrosshairPlugin.HitTint.Value, Ui.RoundSmall).rectTransform,
+            Ui.PositionAt(Ui.Panel(r, EzCrosshairPlugin.HitTint.Value, Ui.RoundSmall).rectTransform,
                 X - 180 - 8 - 150 - 8 - 40, 4, 40, 40);
             HexBox(r, X - 180 - 8 - 150, 4, 150, "hit color", EzCrosshairPlugin.HitTint);
         }
@@ -477,15 +477,15 @@ namespace EzCrosshair
         static void Row(RectTransform w, ref float y, string label, Action<RectTransform> control)
         {
             Image row = Ui.Panel(w, Ui.Tint(0.06f), Ui.RoundSmall);
-            Ui.At(row.rectTransform, Pad, y, W - 2 * Pad, 48);
+            Ui.PositionAt(row.rectTransform, Pad, y, W - 2 * Pad, 48);
             TextMeshProUGUI text = Ui.Label(row.transform, label, 22f, Ui.Txt,
                 TextAlignmentOptions.MidlineLeft);
             text.enableWordWrapping = false;    // one line.
-            Ui.At(text.rectTransform, 16, 0, 400, 48);
+            Ui.PositionAt(text.rectTransform, 16, 0, 400, 48);
             control(row.rectTransform);
             // Rows are 48 tall and advance by 56, leaving gaps of 8: 336, 392, 448, 504, 560. The
             // last row ends at 608, inside the 636-tall window.
-            y += TileH;
+            y += 56f;
         }
 
         // ---- switches -------------------------------------------------
@@ -496,13 +496,12 @@ namespace EzCrosshair
             const float h = 40f;
 
             Button off = Ui.Btn(r, "off", 18f, () => { set(false); Rebuild(); }, !on);
-            // CapY (84) is also the button width: "off" covers 512 to 596 and "on" covers 600 to
-            // 684.
-            Ui.At((RectTransform)off.transform, right - 180, 4, CapY, h);
+            // The buttons are 84 wide: "off" covers 512 to 596 and "on" covers 600 to 684.
+            Ui.PositionAt((RectTransform)off.transform, right - 180, 4, 84, h);
             Ui.Center(off);
 
             Button next = Ui.Btn(r, "on", 18f, () => { set(true); Rebuild(); }, on);
-            Ui.At((RectTransform)next.transform, right - 92, 4, CapY, h);
+            Ui.PositionAt((RectTransform)next.transform, right - 92, 4, 84, h);
             Ui.Center(next);
         }
 
